@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker only; found as children of waypointsRoot when the scene starts.
+/// </summary>
+public class Waypoint : MonoBehaviour {
+}
