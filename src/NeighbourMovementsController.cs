@@ -69,7 +69,7 @@ public class NeighbourMovementsController : MonoBehaviour, IEventListener {
 	}
 
 	void UpdateAnimator(){
-		_anim.SetFloat("Speed", Mathf.Abs (_agent.velocity.z ));
+		_anim.SetFloat("Speed", _agent.velocity.magnitude);
 	}
 
 	void UpdateTarget(){

@@ -11,7 +11,7 @@ public class JobTests
 	Television tv;
 	List<string> events = new();
 	NavMeshAgent Agent => n.GetComponent<NavMeshAgent>();
-	bool Running => n.GetComponent<Animator>().GetBool("Running");
+	bool Running => n.GetComponent<Animator>().GetFloat("Running") == 1;
 
 	public JobTests()
 	{
@@ -41,6 +41,7 @@ public class JobTests
 		Assert.NotEqual(first, Agent.destination);
 		Assert.Contains(n.waypointsRoot.GetComponentsInChildren<Waypoint>(), w => w.transform.position.Equals(Agent.destination));
 		Assert.Equal(n.WalkSpeed, Agent.velocity.magnitude, 3);
+		Assert.Equal(n.WalkSpeed, n.GetComponent<Animator>().GetFloat("Speed"), 3);
 	}
 
 	[Fact]

@@ -121,7 +121,7 @@ namespace UnityEngine
 	{
 		Dictionary<string, float> parameters = new();
 		public void SetBool(string name, bool value) => parameters[name] = value ? 1 : 0;
-		public bool GetBool(string name) => parameters.GetValueOrDefault(name) != 0;
+		public float GetFloat(string name) => parameters[name];
 		public void SetFloat(string name, float value) => parameters[name] = value;
 	}
 
@@ -137,7 +137,6 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float Infinity = float.PositiveInfinity;
-		public static float Abs(float f) => MathF.Abs(f);
 	}
 
 	public static class Random { public static int Range(int min, int max) => System.Random.Shared.Next(min, max); }
