@@ -157,9 +157,9 @@ public class NeighbourMovementsController : MonoBehaviour, IEventListener {
 		StartCoroutine(RotateTowards(transform, _player ));
 		// Flattened offset from player to enemy; the enemy ends 4 units from the player on its own
 		// side, e.g. 10 units away ends at 4.
-		Vector3 distance = transform.position - _player.position;
-		distance.y = 0;
-		StartCoroutine(MoveTowards(transform, _player.position + distance.normalized*4f ));
+		Vector3 offset = transform.position - _player.position;
+		offset.y = 0;
+		StartCoroutine(MoveTowards(transform, _player.position + offset.normalized*4f ));
 
 		// Both player movement components are disabled; nothing shown here turns them back on.
 		_player.GetComponent<CharacterController> ().enabled = false;
